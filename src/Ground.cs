@@ -12,6 +12,7 @@ public class Ground : MonoBehaviour
             ballRB.drag = 2f;
             if (ball.HasBeenThrown == true) {
                 HoopsGameManager.Instance.UpdateAccuracyPercentage();
+                if (!ball.SuccessPoint) HoopsGameManager.Instance.ResetStreakCounter();
                 ballRB.freezeRotation = true;
                 Destroy(collision.gameObject);
             }

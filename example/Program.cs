@@ -1,0 +1,17 @@
+// The start: builds the scene, starts the game server stand-in, and reads the player's commands.
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static class Program {
+    public static void Main(string[] args) {
+        Host host = Host.Start(args.Contains("--check-version"));
+        Console.WriteLine("Hoops is running (server stand-in at " + host.Server.Url + "). Type commands, one a line; 'quit' ends.");
+        Host.Wait(0.1f);
+        string line;
+        while (!Application.isQuitting && (line = Console.ReadLine()) != null) {
+            host.Run(line);
+        }
+        host.Server.Dispose();
+    }
+}

@@ -1,0 +1,6 @@
+public class LeaderboardItemData
+{
+	public string FullName;
+	public string TotalScore;
+	public string Prize;
+}
