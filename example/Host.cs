@@ -24,7 +24,7 @@ public class Host {
     Host(HoopsServer server) { Server = server; }
 
     public static Host Start(bool checkVersion = false, HoopsServer server = null) {
-        server ??= HoopsServer.Start();
+        server ??= HoopsServer.Start(Environment.GetEnvironmentVariable("HOOPS_SEED"));
         string here = "127.0.0.1:" + server.Port;
         Environment.SetEnvironmentVariable("HOOPS_HOSTS", "checkip.dyndns.com=" + here + ";dashboard.hoops-league.example=" + here);
         Engine.Reset();

@@ -185,6 +185,7 @@ public static class Scene {
             "_scoresVal", new[] { Txt("MonthScore1", profile), Txt("MonthScore2", profile), Txt("MonthScore3", profile) },
             "_subscriptionText", Txt("SubscriptionText", profile), "_customizationText", customizationText);
         Btn("CloseProfileButton", profile, "CLOSE", account.CloseFullProfile);
+        Btn("SubscribeButton", profile, "SUBSCRIBE", game.OpenSubscriptionPrompt);
 
         // leaderboard, promotions, teams
         Transform leaderboardPage = Obj("LeaderboardPage", canvas, 0f);
