@@ -5,7 +5,8 @@ using UnityEngine;
 
 public static class Program {
     public static void Main(string[] args) {
-        Host host = Host.Start(args.Contains("--check-version"));
+        // the same port at each start, when it is free, so that saved picture and team URLs still answer
+        Host host = Host.Start(args.Contains("--check-version"), null, 47474);
         Console.WriteLine("Hoops is running (server stand-in at " + host.Server.Url + "). Type commands, one a line; 'quit' ends.");
         Host.Wait(0.1f);
         string line;

@@ -25,6 +25,7 @@ public class JobTests : GameTest {
         Assert.Contains("ResponseText: Login failed. Wrong username or password.", Screen());
         Play("type LoginManager._usernameField alice", "type LoginManager._passwordField secret123", "press LoginManager.LoginAccount");
         Assert.Contains("ResponseText: Login successful!", Screen());
+        Assert.True(Received("ip_address_public=127.0.0.1"));
         Play("wait 3", "press AccountManager.OpenMasterDetailPage");
         Assert.Contains("ProfileName: Alice R.", Screen());
     }

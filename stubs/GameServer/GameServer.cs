@@ -40,12 +40,18 @@ namespace GameServer {
         JObject _seed;
         List<Account> _accounts;
 
-        public static HoopsServer Start(string seedPath = null) {
+        // port: the one to take when it is free (0: any free port)
+        public static HoopsServer Start(string seedPath = null, int port = 0) {
             var server = new HoopsServer();
             server._seed = JObject.Parse(File.ReadAllText(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json")));
             server._accounts = server._seed["accounts"].ToObject<List<Account>>();
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
+            var probe = new TcpListener(IPAddress.Loopback, port);
+            try {
+                probe.Start();
+            } catch (SocketException) {
+                probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+            }
             server.Port = ((IPEndPoint) probe.LocalEndpoint).Port;
             probe.Stop();
             server.Url = "http://127.0.0.1:" + server.Port;
