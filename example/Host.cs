@@ -134,7 +134,6 @@ public class Host {
     // notify [multiplier] [code] [timer]
     static void Notify(string[] a) {
         Manager.Instance.Click(new ReceivedNotification {
-            title = "Bonus game!",
             userData = new Dictionary<string, string> {
                 { "multiplier", a.Length > 0 ? a[0] : "2" }, { "code", a.Length > 1 ? a[1] : "BONUS2X" }, { "timer", a.Length > 2 ? a[2] : "24" }
             }

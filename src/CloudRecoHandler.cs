@@ -1,7 +1,6 @@
 using UnityEngine;
 using Vuforia;
 
-// hands the name of a target that cloud reco recognized over to the code validator
 public class CloudRecoHandler : MonoBehaviour, ICloudRecoEventHandler {
     void Start() {
         GetComponent<CloudRecoBehaviour>().RegisterEventHandler(this);

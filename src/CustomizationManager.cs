@@ -81,7 +81,6 @@ public class CustomizationManager : MonoBehaviour {
         SetBallSprite(_defaultBallSprite);
     }
 
-    // the ball prefab and the balls already in play
     void SetBallSprite(Sprite sprite) {
         _ballPrefab.sprite = sprite;
         foreach (Ball ball in FindObjectsOfType(typeof(Ball)) as Ball[]) {

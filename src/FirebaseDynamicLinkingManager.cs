@@ -1,6 +1,4 @@
-using System;
 using System.Collections;
-using System.Web;
 using Firebase.DynamicLinks;
 using UnityEngine;
 
@@ -10,12 +8,16 @@ public class FirebaseDynamicLinkingManager : MonoBehaviour {
     [SerializeField] private string _url;
 
     private string _code;
+    private bool _isTherePendingCode;
 
     public static FirebaseDynamicLinkingManager Instance {
         get { return _instance; }
     }
 
-    public bool IsTherePendingCode { get; set; }
+    public bool IsTherePendingCode {
+        get { return _isTherePendingCode; }
+        set { _isTherePendingCode = value; }
+    }
 
     void Awake() {
         if (_instance == null) {
@@ -25,15 +27,19 @@ public class FirebaseDynamicLinkingManager : MonoBehaviour {
         DynamicLinks.DynamicLinkReceived += OnDynamicLink;
     }
 
-    // logged out, the code waits for the next login
+    // logged out: pending until login
     void OnDynamicLink(object sender, ReceivedDynamicLinkEventArgs args) {
-        _code = HttpUtility.ParseQueryString(args.ReceivedDynamicLink.Url.Query)["code"];
+        foreach (string pair in args.ReceivedDynamicLink.Url.Query.TrimStart('?').Split('&')) {
+            if (pair.StartsWith("code=")) {
+                _code = WWW.UnEscapeURL(pair.Substring(5));
+            }
+        }
 
         if (LoginManager.Instance.IsLoggedIn) {
             Validate();
         }
         else {
-            IsTherePendingCode = true;
+            _isTherePendingCode = true;
             PromptManager.Instance.OpenMainAndLogin();
         }
     }

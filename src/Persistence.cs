@@ -89,7 +89,7 @@ public static class Persistence {
         PlayerPrefs.SetInt("Pressed_" + key, 1);
     }
 
-    // logout: the device's sound and language settings stay
+    // logout: sound and language stay
     public static void ResetAll() {
         foreach (string key in _accountKeys) {
             PlayerPrefs.DeleteKey(key);

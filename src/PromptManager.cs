@@ -62,7 +62,7 @@ public class PromptManager : MonoBehaviour {
         }
     }
 
-    // a prompt opens over the main panel
+    // open over main
     void Show(Transform prompt, bool state, float delay = 0f) {
         if (state) {
             OpenMainPrompt(true);
@@ -119,8 +119,7 @@ public class PromptManager : MonoBehaviour {
         Show(_languagePrompt, false);
     }
 
-    // showSecondButton: a second button that runs secondAction, or just closes;
-    // autoClose: no button, the message closes by itself after a moment and runs the action
+    // autoClose: no button
     public void DisplayResponseMessage(string message, float delay, UnityAction action, bool showSecondButton = false,
         bool autoClose = false, string closeButtonText = "OK", UnityAction secondAction = null) {
         _responseText.text = message;
@@ -161,7 +160,7 @@ public class PromptManager : MonoBehaviour {
         OpenMainPrompt(false);
     }
 
-    // the game notification stays open until its button is pressed
+    // game notification stays
     public void HideAll() {
         foreach (Transform prompt in new[] { _loginPrompt, _loginOrSkipPrompt, _forgotPasswordPrompt, _loadingPrompt, _arqrLoadingPrompt,
                      _arOrQRPrompt, _arqrResultPrompt, _subscriptionPrompt, _languagePrompt, _responsePrompt }) {

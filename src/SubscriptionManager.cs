@@ -22,7 +22,7 @@ public class SubscriptionManager : MonoBehaviour {
         }
     }
 
-    // shouldOpenPrompt: the QR/AR button waits on this check
+    // shouldOpenPrompt: QR/AR button
     public void CheckAccountSubscription(bool shouldOpenPrompt = false) {
         StartCoroutine(_CheckAccountSubscription(shouldOpenPrompt));
     }

@@ -7,7 +7,7 @@ using UnityEngine;
 namespace DG.Tweening {
     public delegate void TweenCallback();
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart }
 
     public class Tween {
         internal float _duration, _delay, _elapsed;
@@ -104,7 +104,7 @@ namespace DG.Tweening {
     }
 
     public static class TweenExtensions {
-        public static void Kill(this Tween t, bool complete = false) {
+        public static void Kill(this Tween t) {
             if (t != null) DOTween.Remove(t);
         }
     }

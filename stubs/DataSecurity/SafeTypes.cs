@@ -6,7 +6,6 @@ namespace DataSecurity {
         readonly int _masked, _mask;
         public SafeInt(int value) { _mask = System.Random.Shared.Next(); _masked = value ^ _mask; }
         public int GetValue() => _masked ^ _mask;
-        public override string ToString() => GetValue().ToString();
     }
 
     public struct SafeFloat {

@@ -27,7 +27,6 @@ namespace GameServer {
             public string Token;
             public bool Subscribed;
             public DateTime? FreethrowDate;
-            public Dictionary<string, int[]> HighScores = new Dictionary<string, int[]>();
             public HashSet<string> UsedLinks = new HashSet<string>();
         }
 
@@ -180,7 +179,7 @@ namespace GameServer {
                     return "Success";
             }
             string[] withToken = {
-                "/user_profile.php", "/update_profile.php", "/game_profile.php", "/qrar_score.php", "/submit_score.php",
+                "/user_profile.php", "/update_profile.php", "/qrar_score.php", "/submit_score.php",
                 "/submit_qr_score.php", "/submit_ar_score.php", "/user_rank.php",
                 "/subscription.php", "/validate_qr.php", "/validate_ar.php", "/validate_link.php"
             };
@@ -211,15 +210,6 @@ namespace GameServer {
                     account.Country = q["country"];
                     account.Address = form["address"];
                     return "Success";
-                case "/game_profile.php": {
-                    var scores = new JArray();
-                    if (account.HighScores.TryGetValue(q["game_type"] ?? "", out int[] best)) {
-                        scores.Add(new JObject {
-                            ["accuracy"] = best[1] == 0 ? 0f : (float) best[0] / best[1], ["avg_time"] = best[2]
-                        });
-                    }
-                    return new JObject { ["High Score"] = scores };
-                }
                 case "/qrar_score.php": {
                     var months = new JArray(new JObject {
                         ["monthName"] = DateTime.Now.ToString("MMMM", CultureInfo.InvariantCulture), ["totalscore"] = account.Total
@@ -229,15 +219,9 @@ namespace GameServer {
                     }
                     return new JObject { ["AR Score"] = months };
                 }
-                case "/submit_score.php": {
-                    int score = Int(q["score"]);
-                    account.Total += score;
-                    string type = q["game_type"] ?? "";
-                    if (!account.HighScores.TryGetValue(type, out int[] best) || score > best[0]) {
-                        account.HighScores[type] = new[] { score, Int(q["attempt"]), Int(q["time"]) };
-                    }
+                case "/submit_score.php":
+                    account.Total += Int(q["score"]);
                     return "Success";
-                }
                 case "/submit_qr_score.php":
                     if (_seed["qrCodes"][q["qr_code"] ?? ""] == null) {
                         return "Failed: invalid QR code";

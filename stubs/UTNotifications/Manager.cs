@@ -6,7 +6,6 @@ using UnityEngine;
 
 namespace UTNotifications {
     public class ReceivedNotification {
-        public string title, text;
         public IDictionary<string, string> userData;
     }
 

@@ -28,15 +28,13 @@ namespace UnityEngine {
     }
 
     public struct Color {
-        public float r, g, b, a;
-        public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b) { }
         public static Color white => new Color(1, 1, 1);
         public static Color black => new Color(0, 0, 0);
     }
 
     public struct Rect {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(float x, float y, float width, float height) { }
     }
 
     public static class Mathf {

@@ -3,19 +3,19 @@
 using System.Linq;
 
 namespace UnityEngine {
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public class Rigidbody2D : Component {
         public Vector2 velocity;
-        public float gravityScale = 1f, drag, mass = 1f;
+        public float gravityScale = 1f, drag;
         public bool freezeRotation;
         bool _sleeping;
 
         public void Sleep() { _sleeping = true; velocity = Vector2.zero; }
         public void WakeUp() { _sleeping = false; }
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) {
+        public void AddForce(Vector2 force, ForceMode2D mode) {
             _sleeping = false;
-            velocity += force * (mode == ForceMode2D.Impulse ? 1f / mass : Time.deltaTime / mass);
+            velocity += force;
         }
 
         internal void Simulate(float dt) {

@@ -17,7 +17,7 @@ namespace UnityEngine {
         public static float time => (float)Engine.Time;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch {
         public Vector2 position;
@@ -137,6 +137,7 @@ namespace UnityEngine {
         public string text => Encoding.UTF8.GetString(_bytes);
         public Texture2D texture => new Texture2D(_bytes, Path.GetFileName(new Uri(_url).AbsolutePath));
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
+        public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
     }
 
     public class Texture2D : Object {
@@ -153,21 +154,18 @@ namespace UnityEngine {
     }
 
     public class Sprite : Object {
-        public Texture2D texture { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture.name };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture.name };
     }
 
     public class AudioClip : Object { }
 
     public class AudioSource : Behaviour {
         public bool mute;
-        public readonly List<AudioClip> played = new List<AudioClip>();
-        public void PlayOneShot(AudioClip clip) => played.Add(clip);
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class Animator : Behaviour {
-        public readonly List<string> triggers = new List<string>();
-        public void SetTrigger(string name) => triggers.Add(name);
+        public void SetTrigger(string name) { }
     }
 
     public class SpriteRenderer : Component {

@@ -32,9 +32,8 @@ namespace UnityEngine.SceneManagement {
 namespace UnityEngine.UI {
     public class Graphic : MonoBehaviour {
         public Color color = Color.white;
-        public float alpha = 1f;
         public RectTransform rectTransform => transform as RectTransform;
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { this.alpha = alpha; }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
     }
 
     public class Text : Graphic {

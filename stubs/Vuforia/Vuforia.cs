@@ -6,8 +6,7 @@ using UnityEngine;
 namespace Vuforia {
     public class VuforiaRuntime {
         public static VuforiaRuntime Instance { get; } = new VuforiaRuntime();
-        public bool HasInitialized { get; private set; }
-        public void InitVuforia() => HasInitialized = true;
+        public void InitVuforia() { }
     }
 
     public class TargetSearchResult {
