@@ -30,6 +30,7 @@ public class Host {
         Engine.Reset();
         Scene.Build(server.Url, checkVersion);
         Engine.Load();
+        Wait(0.1f);
         return new Host(server);
     }
 
@@ -82,7 +83,7 @@ public class Host {
             method = n.Length > 2 ? n[0] + "." + n[2] : null;
         }
         else buttons = Components().OfType<Button>();
-        Button button = buttons.FirstOrDefault(b => b.gameObject.activeInHierarchy && (method == null || b.onClick.Listeners.Any(c =>
+        Button button = buttons.FirstOrDefault(b => Visible(b) && (method == null || b.onClick.Listeners.Any(c =>
             Label(c) == method && (arg == null || string.Equals((c.Target as Scene.PersistentCall)?.Arg?.ToString(), arg, StringComparison.OrdinalIgnoreCase)))));
         if (button == null) Console.WriteLine("no button for " + what);
         else button.onClick.Invoke();

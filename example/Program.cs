@@ -8,7 +8,6 @@ public static class Program {
         // the same port at each start, when it is free, so that saved picture and team URLs still answer
         Host host = Host.Start(args.Contains("--check-version"), null, 47474);
         Console.WriteLine("Hoops is running (server stand-in at " + host.Server.Url + "). Type commands, one a line; 'quit' ends.");
-        Host.Wait(0.1f);
         string line;
         while (!Application.isQuitting && (line = Console.ReadLine()) != null) {
             host.Run(line);

@@ -31,6 +31,7 @@ public class SubscriptionManager : MonoBehaviour {
         WWW www = new WWW(_url + "token=" + Persistence.UserToken);
         yield return www;
 
+        _isAccountSubscribed = false;
         if (www.error == null && www.isDone) {
             if (www.text.Contains("Invalid")) {
                 HoopsGameManager.Instance.ForceLogout();

@@ -31,7 +31,7 @@ public abstract class GameTest : IDisposable {
     protected string Screen(float wait = 1f) => Play("wait " + wait, "show");
 
     protected void Login(string username = "alice", string password = "secret123") =>
-        Play("press HoopsGameManager.OnDoneButtonPressed", "wait 2", "press PromptManager.OpenLoginPrompt true",
+        Play("press HoopsGameManager.OnDoneButtonPressed", "wait 2", "press PromptManager.OpenLoginPrompt true", "wait 1",
             "type LoginManager._usernameField " + username, "type LoginManager._passwordField " + password, "press LoginManager.LoginAccount", "wait 3");
 
     // the app starts again on the same device (same PlayerPrefs), against the same server

@@ -17,13 +17,13 @@ public class JobTests : GameTest {
 
     [Fact]
     public void LoginShowsTheProfileName_EmptyFieldsAskAgain_AndAWrongPasswordFails() {
-        Play("press HoopsGameManager.OnDoneButtonPressed", "wait 2", "press PromptManager.OpenLoginPrompt true", "press LoginManager.LoginAccount");
+        Play("press HoopsGameManager.OnDoneButtonPressed", "wait 2", "press PromptManager.OpenLoginPrompt true", "wait 1", "press LoginManager.LoginAccount");
         Assert.Contains("ResponseText: Please enter your username and password.", Screen());
         Play("press PromptManager.OnResponseButtonPressed");
         Assert.Contains("[open] LoginPrompt", Screen());
         Play("type LoginManager._usernameField alice", "type LoginManager._passwordField wrong", "press LoginManager.LoginAccount");
         Assert.Contains("ResponseText: Login failed. Wrong username or password.", Screen());
-        Play("type LoginManager._usernameField alice", "type LoginManager._passwordField secret123", "press LoginManager.LoginAccount");
+        Play("wait 2", "type LoginManager._usernameField alice", "type LoginManager._passwordField secret123", "press LoginManager.LoginAccount");
         Assert.Contains("ResponseText: Login successful!", Screen());
         Assert.True(Received("ip_address_public=127.0.0.1"));
         Play("wait 3", "press AccountManager.OpenMasterDetailPage");
@@ -43,19 +43,20 @@ public class JobTests : GameTest {
 
     [Fact]
     public void ForgotPasswordAnswersForAKnownAndAnUnknownEmail_AndAnEmptyFieldDoesNothing() {
-        Play("press HoopsGameManager.OnDoneButtonPressed", "wait 2", "press PromptManager.OpenLoginPrompt true",
-            "press PromptManager.OpenForgotPasswordPrompt true", "press LoginManager.ForgotPassword");
+        Play("press HoopsGameManager.OnDoneButtonPressed", "wait 2", "press PromptManager.OpenLoginPrompt true", "wait 1",
+            "press PromptManager.OpenForgotPasswordPrompt true", "wait 1", "press LoginManager.ForgotPassword");
         Assert.False(Received("forgot_password"));
         Play("type LoginManager._emailInputField bob@example.com", "press LoginManager.ForgotPassword");
         Assert.Contains("ResponseText: We have sent a password reset link to your e-mail.", Screen());
-        Play("press PromptManager.OnResponseButtonPressed", "type LoginManager._emailInputField nobody@example.com", "press LoginManager.ForgotPassword");
+        Play("press PromptManager.OnResponseButtonPressed", "wait 1", "press PromptManager.OpenMainAndLogin", "wait 1",
+            "press PromptManager.OpenForgotPasswordPrompt true", "wait 1", "type LoginManager._emailInputField nobody@example.com", "press LoginManager.ForgotPassword");
         Assert.Contains("ResponseText: We could not find an account with that e-mail.", Screen());
     }
 
     [Fact]
     public void LogoutClearsTheProfileAndPutsTheLoginOnTheProfileButton() {
         Login();
-        Play("press HoopsGameManager.OnLogoutPressed");
+        Play("press AccountManager.OpenMasterDetailPage", "wait 1", "press HoopsGameManager.OnLogoutPressed");
         Assert.Contains("ResponseText: Are you sure you want to log out?", Screen());
         Play("press PromptManager.OnResponseButtonPressed", "wait 1");
         Assert.False(Persistence.IsThereExistingAccount);
@@ -66,7 +67,7 @@ public class JobTests : GameTest {
 
     [Fact]
     public void FacebookLoginSignsANewAccountUpThenLogsItInWithItsPicture() {
-        Play("press HoopsGameManager.OnDoneButtonPressed", "wait 2", "press PromptManager.OpenLoginPrompt true",
+        Play("press HoopsGameManager.OnDoneButtonPressed", "wait 2", "press PromptManager.OpenLoginPrompt true", "wait 1",
             "press FacebookLoginManager.LoginWithFacebook", "fb");
         string screen = Screen(2);
         Assert.True(Received("/signup.php?fname=Fiona&lname=Banks&uname=fb10001"));
@@ -77,14 +78,14 @@ public class JobTests : GameTest {
     [Fact]
     public void TheProfileShowsItsFieldsAndMonthlyScores_KeepsAnEdit_AndAsksBeforeDroppingOne() {
         Login();
-        Play("press AccountManager.OpenMasterDetailPage", "press AccountManager.OpenFullProfile");
+        Play("press AccountManager.OpenMasterDetailPage", "wait 1", "press AccountManager.OpenFullProfile");
         string profile = Screen();
         Assert.Contains("CityText: Makati", profile);
         Assert.Contains("CountryLabel: PH - Philippines", profile);
         Assert.Contains("Month2: November", profile);
         Assert.Contains("MonthScore2: 300", profile);
         Play("press AccountManager.EditProfile", "type AccountManager._city Quezon City", "press AccountManager.SaveProfile", "wait 1",
-            "press AccountManager.CloseFullProfile", "press AccountManager.OpenMasterDetailPage", "press AccountManager.OpenFullProfile");
+            "press AccountManager.CloseFullProfile", "press AccountManager.OpenMasterDetailPage", "wait 1", "press AccountManager.OpenFullProfile");
         Assert.Contains("CityText: Quezon City", Screen());
         Play("press AccountManager.EditProfile", "type AccountManager._city Pasig", "press AccountManager.CloseFullProfile");
         Assert.Contains("ResponseText: Do you want to save the changes you have made?", Screen());
@@ -116,7 +117,7 @@ public class JobTests : GameTest {
 
     [Fact]
     public void TimeAttackPROLasts24SecondsAndKeepsTheBestScoreAndAccuracy() {
-        Play("press HoopsGameManager.OnTimeAttackPROModePressed");
+        Play("wait 1", "press HoopsGameManager.OnTimeAttackPROModePressed");
         Assert.Contains("Timer: TIME | 00:24", Screen());
         Play("swipe", "wait 1", "hit Counter");
         string first = Screen(27);
@@ -163,12 +164,14 @@ public class JobTests : GameTest {
 
     [Fact]
     public void QRGameNeedsALoginAndASubscription_ThenValidatesTheCodeAndShowsTheResult() {
-        Play("press HoopsGameManager.OpenQRARPrompt");
+        Play("wait 1", "press HoopsGameManager.OpenQRARPrompt");
         Assert.Contains("[open] LoginPrompt", Screen());
         Play("press PromptManager.HideAll");
         Login();
         Play("press HoopsGameManager.OpenQRARPrompt");
         Assert.Contains("[open] SubscriptionPrompt", Screen());
+        Assert.Contains("no button for HoopsGameManager.LoadQRGame", Play("press HoopsGameManager.LoadQRGame"));
+        Assert.Contains("the QR camera is not open", Play("qr HOOPS-QR-2X"));
         Game.Server.SetSubscribed("alice", true);
         Play("press PromptManager.HideAll", "press HoopsGameManager.OpenQRARPrompt", "wait 1", "press HoopsGameManager.LoadQRGame", "wait 1", "qr NOT-A-CODE");
         Assert.Contains("ResponseText: INVALID CODE.", Screen());
@@ -183,7 +186,7 @@ public class JobTests : GameTest {
 
     [Fact]
     public void TheLeaderboardListsTheRowsAndTheUsersRank_OrAsksToLogIn() {
-        Play("press LeaderboardManager.DisplayLeaderboard");
+        Play("wait 1", "press LeaderboardManager.DisplayLeaderboard");
         string board = Screen();
         Assert.Contains("UserMessage: Please log in to see your current ranking.", board);
         Assert.Contains("FullName: Bob S.", board);
@@ -206,7 +209,7 @@ public class JobTests : GameTest {
 
     [Fact]
     public void PromotionsListTheirItemsWithImages_AndAnItemOpensItsDescription() {
-        Play("press PromotionsManager.DisplayPromotions");
+        Play("wait 1", "press PromotionsManager.DisplayPromotions");
         Assert.Contains("[image] PromotionsItem: promo_double.png", Screen());
         Play("press PromotionsItem#1");
         Assert.Contains("ItemName: Summer League", Screen());
@@ -215,13 +218,14 @@ public class JobTests : GameTest {
     [Fact]
     public void AChosenTeamLookIsAppliedAndRestoredAtTheNextLogin_AndLogoutResetsIt() {
         Login();
-        Play("press AccountManager.OpenMasterDetailPage", "press CustomizationManager.DisplayTeams");
+        Play("press AccountManager.OpenMasterDetailPage", "wait 1", "press CustomizationManager.DisplayTeams");
         Assert.Contains("[image] Team: team_dav_icon.png", Screen());
         Play("press Team#2");
         Assert.Contains("[image] Ball: team_ceb_ball.png", Screen());
         Restart();
         Assert.Contains("[image] Ball: team_ceb_ball.png", Screen(6));
-        Play("press HoopsGameManager.OnLogoutPressed", "wait 1", "press PromptManager.OnResponseButtonPressed");
+        Play("press AccountManager.OpenMasterDetailPage", "wait 1", "press HoopsGameManager.OnLogoutPressed", "wait 1",
+            "press PromptManager.OnResponseButtonPressed");
         Assert.Contains("[image] Ball: ball_default", Screen());
     }
 

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Reflection;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -44,6 +47,30 @@ public class RuleTests : GameTest {
     }
 
     [Fact]
+    public void OnlyTheLatestSubscriptionCheckOpensQRAR_NotTheSeedNorAnEarlierAccount() {
+        string seed = Path.GetTempFileName();
+        File.WriteAllText(seed, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"))
+            .Replace("\"username\": \"alice\",", "\"username\": \"alice\", \"subscribed\": true,"));
+        Game.Server.Dispose();
+        Game = Host.Start(false, HoopsServer.Start(seed));
+        File.Delete(seed);
+        Play("wait 4");
+        Login();
+        Play("press HoopsGameManager.OpenQRARPrompt");
+        Assert.Contains("[open] SubscriptionPrompt", Screen());
+        Game.Server.SetSubscribed("alice", true);
+        Play("press PromptManager.HideAll", "press HoopsGameManager.OpenQRARPrompt");
+        Assert.Contains("[open] ARorQRPrompt", Screen());
+        typeof(SubscriptionManager).GetField("_url", BindingFlags.Instance | BindingFlags.NonPublic)
+            .SetValue(SubscriptionManager.Instance, Game.Server.Url + "/missing.php?");
+        Play("press PromptManager.HideAll", "press AccountManager.OpenMasterDetailPage", "wait 1", "press HoopsGameManager.OnLogoutPressed",
+            "wait 1", "press PromptManager.OnResponseButtonPressed", "wait 1", "press PromptManager.OpenMainAndLogin", "wait 1",
+            "type LoginManager._usernameField carol", "type LoginManager._passwordField swish789", "press LoginManager.LoginAccount", "wait 3",
+            "press HoopsGameManager.OpenQRARPrompt");
+        Assert.Contains("[open] SubscriptionPrompt", Screen());
+    }
+
+    [Fact]
     public void ADeniedCameraPermissionGivesTheNotPermittedMessage() {
         Login();
         Game.Server.SetSubscribed("alice", true);
@@ -64,10 +91,10 @@ public class RuleTests : GameTest {
     [Fact]
     public void TheProfileSendsTheChosenCountryCodeAndShowsItBack() {
         Login();
-        Play("press AccountManager.OpenMasterDetailPage", "press AccountManager.OpenFullProfile", "wait 1", "press AccountManager.EditProfile",
+        Play("press AccountManager.OpenMasterDetailPage", "wait 1", "press AccountManager.OpenFullProfile", "wait 1", "press AccountManager.EditProfile",
             "pick AccountManager._countryDropdown 8", "press AccountManager.SaveProfile", "wait 1");
         Assert.True(Received("&country=US"));
-        Play("press AccountManager.CloseFullProfile", "press AccountManager.OpenMasterDetailPage", "press AccountManager.OpenFullProfile");
+        Play("press AccountManager.CloseFullProfile", "press AccountManager.OpenMasterDetailPage", "wait 1", "press AccountManager.OpenFullProfile");
         Assert.Contains("CountryLabel: US - United States", Screen());
     }
 }

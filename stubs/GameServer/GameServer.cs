@@ -25,7 +25,7 @@ namespace GameServer {
             public int Gender, Age, Total;
             public JArray Months = new JArray();
             public string Token;
-            public bool Subscribed;
+            [JsonIgnore] public bool Subscribed;
             public DateTime? FreethrowDate;
             public HashSet<string> UsedLinks = new HashSet<string>();
         }
@@ -43,7 +43,7 @@ namespace GameServer {
         public static HoopsServer Start(string seedPath = null, int port = 0) {
             var server = new HoopsServer();
             server._seed = JObject.Parse(File.ReadAllText(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json")));
-            server._accounts = server._seed["accounts"].ToObject<List<Account>>();
+            server._accounts = server._seed["accounts"].Select(Seeded).ToList();
             var probe = new TcpListener(IPAddress.Loopback, port);
             try {
                 probe.Start();
@@ -59,6 +59,14 @@ namespace GameServer {
             server._listener.Start();
             new Thread(server.Loop) { IsBackground = true, Name = "HoopsServer" }.Start();
             return server;
+        }
+
+        // a seed sets only the account's own data
+        static Account Seeded(JToken entry) {
+            var account = entry.ToObject<Account>();
+            account.FreethrowDate = null;
+            account.UsedLinks.Clear();
+            return account;
         }
 
         public void SetSubscribed(string username, bool subscribed) {
