@@ -23,8 +23,8 @@ public class Host {
 
     Host(HoopsServer server) { Server = server; }
 
-    public static Host Start(bool checkVersion = false, HoopsServer server = null, int port = 0) {
-        server ??= HoopsServer.Start(Environment.GetEnvironmentVariable("HOOPS_SEED"), port);
+    public static Host Start(bool checkVersion = false, HoopsServer server = null) {
+        server ??= HoopsServer.Start();
         string here = "127.0.0.1:" + server.Port;
         Environment.SetEnvironmentVariable("HOOPS_HOSTS", "checkip.dyndns.com=" + here + ";dashboard.hoops-league.example=" + here);
         Engine.Reset();

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -259,6 +260,23 @@ public class JobTests : GameTest {
         Assert.Contains("[open url] https://www.hoops-league.example/privacy-policy", Play("press HoopsGameManager.OpenPrivacyPolicy"));
         Play("press HoopsGameManager.GetReceipt");
         Assert.Contains("ThrowDebug: No purchases on this device.", Screen(0));
+    }
+
+    [Fact]
+    public void TheTypedStartKeepsTheServersAccountsAcrossStarts() {
+        static string Start(params string[] commands) {
+            var output = new StringWriter();
+            Console.SetOut(output);
+            Console.SetIn(new StringReader(string.Join("\n", commands)));
+            Program.Main(new string[0]);
+            return output.ToString();
+        }
+        Start("wait 6", "press PromptManager.OpenLoginPrompt true", "wait 1",
+            "press FacebookLoginManager.LoginWithFacebook", "fb", "wait 2", "link WELCOME50", "wait 1", "quit");
+        string second = Start("wait 7", "show", "link WELCOME50", "wait 1", "show");
+        Assert.Contains("ResponseText: Login successful!", second);
+        Assert.Contains("[image] ProfileButton: fb_10001.png", second);
+        Assert.Contains("ResponseText: Invalid Link!!", second);
     }
 
     [Fact]

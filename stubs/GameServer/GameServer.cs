@@ -1,6 +1,6 @@
 // Stand-in for the game's web server (HttpListener on 127.0.0.1): every scene URL points at it, and the
 // setting HOOPS_HOSTS points dashboard.hoops-league.example and checkip.dyndns.com at it too.
-// State is in memory, seeded from seed.json.
+// State is in memory, seeded from seed.json; under the typed start it is kept in a file (statePath) across starts.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -24,7 +24,7 @@ namespace GameServer {
             public string Username, Password, Email, Firstname, Lastname, Mobile, Address, City, Country, Image, Expiration = null;
             public int Gender, Age, Total;
             public JArray Months = new JArray();
-            public string Token;
+            [JsonIgnore] public string Token;
             [JsonIgnore] public bool Subscribed;
             public DateTime? FreethrowDate;
             public HashSet<string> UsedLinks = new HashSet<string>();
@@ -38,12 +38,15 @@ namespace GameServer {
         HttpListener _listener;
         JObject _seed;
         List<Account> _accounts;
+        string _statePath;
 
-        // port: the one to take when it is free (0: any free port)
-        public static HoopsServer Start(string seedPath = null, int port = 0) {
-            var server = new HoopsServer();
+        // port: the one to take when it is free (0: any free port); statePath: the kept state (null: in memory)
+        public static HoopsServer Start(string seedPath = null, int port = 0, string statePath = null) {
+            var server = new HoopsServer { _statePath = statePath };
             server._seed = JObject.Parse(File.ReadAllText(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json")));
-            server._accounts = server._seed["accounts"].Select(Seeded).ToList();
+            server._accounts = statePath != null && File.Exists(statePath)
+                ? JsonConvert.DeserializeObject<List<Account>>(File.ReadAllText(statePath))
+                : server._seed["accounts"].Select(Seeded).ToList();
             var probe = new TcpListener(IPAddress.Loopback, port);
             try {
                 probe.Start();
@@ -96,6 +99,10 @@ namespace GameServer {
                 try {
                     lock (_gate) {
                         Handle(context);
+                        if (_statePath != null) {
+                            Directory.CreateDirectory(Path.GetDirectoryName(_statePath));
+                            File.WriteAllText(_statePath, JsonConvert.SerializeObject(_accounts));
+                        }
                     }
                 } catch (Exception e) {
                     Reply(context, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message));
