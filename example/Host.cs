@@ -40,11 +40,11 @@ public class Host {
         string arg = words.Length > 1 ? words[1] : "";
         switch (words[0]) {
             case "press": Press(arg); break;
-            case "type": Fill(arg, (o, text) => { if (o is InputField f) f.text = text; else ((Text)o).text = text; }); break;
-            case "pick": Fill(arg, (o, n) => ((Dropdown)o).value = int.Parse(n)); break;
-            case "swipe": Swipe(arg.Length > 0 ? float.Parse(arg, CultureInfo.InvariantCulture) : 0f); break;
+            case "type": Fill(arg, (o, text) => { if (o is InputField f) f.text = text; else if (o is Text t) t.text = text; else Console.WriteLine("not a text field: " + arg); }); break;
+            case "pick": Fill(arg, (o, n) => { if (o is Dropdown d && int.TryParse(n, out int v)) d.value = v; else Console.WriteLine("not a dropdown and an option number: " + arg); }); break;
+            case "swipe": if (Number(arg.Length > 0 ? arg : "0", out float dx)) Swipe(dx); break;
             case "hit": Hit(arg); break;
-            case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+            case "wait": if (Number(arg, out float seconds)) Wait(seconds); break;
             case "qr": ShowQR(arg); break;
             case "target": if (!CloudRecoBehaviour.ShowTarget(arg)) Console.WriteLine("the AR camera is not scanning"); break;
             case "fb":
@@ -58,6 +58,13 @@ public class Host {
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
+    }
+
+    // a typed number; a mistyped one is reported
+    static bool Number(string text, out float value) {
+        bool ok = float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+        if (!ok) Console.WriteLine("not a number: " + text);
+        return ok;
     }
 
     public static void Wait(float seconds) {
@@ -79,7 +86,7 @@ public class Host {
         if (parts[0].Contains('#')) {
             string[] n = parts[0].Split('#', '.');
             buttons = Engine.Spawned.Where(g => g != null && g.GetComponents<Component>().Any(c => c.GetType().Name == n[0]))
-                .Skip(int.Parse(n[1]) - 1).Take(1).SelectMany(g => g.GetComponents<Button>());
+                .Skip(int.TryParse(n[1], out int i) ? i - 1 : int.MaxValue).Take(1).SelectMany(g => g.GetComponents<Button>());
             method = n.Length > 2 ? n[0] + "." + n[2] : null;
         }
         else buttons = Components().OfType<Button>();
@@ -94,7 +101,7 @@ public class Host {
         string[] parts = what.Split(' ', 2);
         string[] name = parts[0].Split('.');
         Component c = Find(name[0]);
-        FieldInfo f = c?.GetType().GetField(name[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        FieldInfo f = name.Length < 2 ? null : c?.GetType().GetField(name[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         if (f == null) Console.WriteLine("no field " + parts[0]);
         else set(f.GetValue(c), parts.Length > 1 ? parts[1] : "");
     }

@@ -346,9 +346,9 @@ public class AccountManager : MonoBehaviour {
                     }
                     SetUserProfileInformation();
                 }
-            }
-            else {
-                HoopsGameManager.Instance.ForceLogout();
+                else {
+                    HoopsGameManager.Instance.ForceLogout();
+                }
             }
         }
     }
@@ -360,6 +360,7 @@ public class AccountManager : MonoBehaviour {
             _isThereProfilePicture = true;
             if (_profilePicture != null) {
                 _profilePicture.sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                LoginManager.Instance.UpdateProfilePicture(_profilePicture.sprite);
             }
         }
     }
@@ -393,7 +394,7 @@ public class AccountManager : MonoBehaviour {
         _city.text = _accountInformationProfile.City;
         _countryDropdown.value = 0;
         for (int i = 0; i < _countryScriptableObject._countries.Length; i++) {
-            if (_countryScriptableObject._countries[i]._iso2Code.StartsWith(_accountInformationProfile.Country)) {
+            if (!string.IsNullOrEmpty(_accountInformationProfile.Country) && _countryScriptableObject._countries[i]._iso2Code.StartsWith(_accountInformationProfile.Country)) {
                 _countryDropdown.value = i;
             }
         }
@@ -416,10 +417,11 @@ public class AccountManager : MonoBehaviour {
                 var results = JSONNode.Parse(www.text);
                 if (results["Leaderboard"].Count > 0) {
                     var _rank = results["Leaderboard"][0]["rank"].ToString().Replace("\"", string.Empty);
+                    var _lastname = results["Leaderboard"][0]["lastname"].ToString().Replace("\"", string.Empty);
                     var _fullname = results["Leaderboard"][0]["firstname"].ToString().Replace("\"", string.Empty) +
-                                    " " +
-                                    results["Leaderboard"][0]["lastname"].ToString().Replace("\"", string.Empty)[0] +
-                                    ".";
+                                    (string.IsNullOrEmpty(_lastname) ? string.Empty : " " +
+                                    _lastname[0] +
+                                    ".");
                     var _score = results["Leaderboard"][0]["totalscore"].ToString().Replace("\"", string.Empty);
                 }
             }
@@ -692,9 +694,9 @@ public class AccountManager : MonoBehaviour {
 
     IEnumerator _SubmitUpdateProfile() {
         var modifiedCountryValue = _countryDropdown.captionText.text.Remove(_countryDropdown.captionText.text.IndexOf("-") - 1);
-        string completeUrl = _updateProfileUrl + "token=" + Persistence.UserToken + "&fname=" + _firstName.text + "&lname=" + _lastName.text + "&email=" + _email.text +
-                             "&uname=" + Persistence.Username + "&mobile=" + _contact.text + "&age=" + _ageDropdown.value +
-                             "&gender=" + _genderDropdown.value + "&city=" + _city.text + "&country=" + modifiedCountryValue;
+        string completeUrl = _updateProfileUrl + "token=" + Persistence.UserToken + "&fname=" + WWW.EscapeURL(_firstName.text) + "&lname=" + WWW.EscapeURL(_lastName.text) + "&email=" + WWW.EscapeURL(_email.text) +
+                             "&uname=" + WWW.EscapeURL(Persistence.Username) + "&mobile=" + WWW.EscapeURL(_contact.text) + "&age=" + _ageDropdown.value +
+                             "&gender=" + _genderDropdown.value + "&city=" + WWW.EscapeURL(_city.text) + "&country=" + modifiedCountryValue;
 
         
         var form = new WWWForm();

@@ -62,6 +62,7 @@ public class Board : MonoBehaviour {
     {
         _isAnimating = true;
         yield return new WaitForSeconds(0.25f);
+        if (!_isAnimating) yield break;
         var rand = UnityEngine.Random.Range(1, 10);
         DoSequence(rand);
     }
@@ -82,6 +83,7 @@ public class Board : MonoBehaviour {
         // transition to middle position and then start coroutine again
         transform.DOMove(new Vector2(0f, 2.45f), 0.5f);
         yield return new WaitForSeconds(0.25f);
+        if (!_isAnimating) yield break;
         StartCoroutine(_StartAnimation());
     }
 }

@@ -52,7 +52,7 @@ public class CodeValidator : MonoBehaviour {
             yield break;
         }
 
-        JSONNode result = JSON.Parse(www.text)["Code"];
+        JSONNode result = www.error == null ? JSON.Parse(www.text)["Code"] : null;
         HoopsGameManager gameManager = HoopsGameManager.Instance;
 
         if (www.error == null && result.Count > 0) {

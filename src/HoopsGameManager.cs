@@ -538,6 +538,7 @@ public class HoopsGameManager : MonoBehaviour {
                       else {
                           LoadQRGame();
                       }
+                      break;
                   }
               }
           });
@@ -707,7 +708,7 @@ public class HoopsGameManager : MonoBehaviour {
                     break;
                 case TouchPhase.Moved:
             if (!_ballPressed) {
-                return;
+                break;
             }
             if (Mathf.Abs(touch.position.y - _startPos.y) < _minSwipeDistance) {
                         canThrow = false;
@@ -852,7 +853,7 @@ public class HoopsGameManager : MonoBehaviour {
     }
 
     public void IncreaseScoreCounter() {
-        if (_isGamePaused || _isGamePaused) {
+        if (_isGameEnded || _isGamePaused) {
             return;
         }
 
@@ -1308,8 +1309,8 @@ public class HoopsGameManager : MonoBehaviour {
     }
 
     string FormattedTime() {
-        string minutes = (Mathf.Floor(_timer.GetValue() / 60)).ToString("00");
-        string seconds = (_timer.GetValue() % 60).ToString("00");
+        string minutes = (Mathf.Floor(Mathf.Round(_timer.GetValue()) / 60)).ToString("00");
+        string seconds = (Mathf.Round(_timer.GetValue()) % 60).ToString("00");
 
         return string.Format("{0}:{1}", minutes, seconds);
     }

@@ -29,6 +29,7 @@ public class LeaderboardManager : MonoBehaviour
 	public void HideLeaderboard ()
 	{
 		_leaderboardMainPage.DOScale ( 0f , 0.25f );
+		StopAllCoroutines ();
 		for ( int i = 0; i < _leaderboardParent.childCount ; i++ )
 		{
 			Destroy (_leaderboardParent.GetChild (i).gameObject);
@@ -60,7 +61,8 @@ public class LeaderboardManager : MonoBehaviour
 
 				if (response ["Leaderboard"].Count > 0) {
 					string rank = response ["Leaderboard"][0]["rank"].ToString().Replace("\"", string.Empty);
-					string fullname =   response ["Leaderboard"] [0] ["firstname"].ToString ().Replace("\"", string.Empty) + " " + response ["Leaderboard"] [0] ["lastname"].ToString ().Replace("\"", string.Empty)[0] + ".";
+					string lastname = response ["Leaderboard"] [0] ["lastname"].ToString ().Replace("\"", string.Empty);
+					string fullname =   response ["Leaderboard"] [0] ["firstname"].ToString ().Replace("\"", string.Empty) + (string.IsNullOrEmpty(lastname) ? string.Empty : " " + lastname[0] + ".");
 
 					string totalScore = response ["Leaderboard"] [0] ["totalscore"].ToString ().Replace("\"", string.Empty);
 					_userMessage.text = "Your current rank is " + rank + " and your score is " + totalScore + ".";
@@ -97,7 +99,8 @@ public class LeaderboardManager : MonoBehaviour
 				for(int i = 0; i < jsonResponse["Leaderboard"].Count ; i++)
 				{
 					yield return new WaitForSeconds(0.15f);
-					string fullname =   jsonResponse["Leaderboard"][i]["firstname"].ToString().Replace("\"", string.Empty) + " " + jsonResponse["Leaderboard"][i]["lastname"].ToString().Replace("\"", string.Empty)[0] + ".";
+					string lastname = jsonResponse["Leaderboard"][i]["lastname"].ToString().Replace("\"", string.Empty);
+					string fullname =   jsonResponse["Leaderboard"][i]["firstname"].ToString().Replace("\"", string.Empty) + (string.IsNullOrEmpty(lastname) ? string.Empty : " " + lastname[0] + ".");
 					
 					string totalScore = jsonResponse["Leaderboard"][i]["totalscore"].ToString().Replace("\"", string.Empty);
 					string prize = jsonResponse["Leaderboard"][i]["prize"].ToString().Replace("\"", string.Empty);

@@ -141,11 +141,12 @@ public class LoginManager : MonoBehaviour
         string uid = SystemInfo.deviceUniqueIdentifier;
 
         // Concatenate url
-        string completeLoginUrl = _url + "uname=" + WWW.EscapeURL(username ?? string.Empty) + "&password=" + WWW.EscapeURL(password ?? string.Empty) + "&uid=" + uid;
+        string completeLoginUrl = _url + "uname=" + WWW.EscapeURL(username ?? string.Empty) + "&uid=" + uid;
 
         WWWForm form = new WWWForm();
         form.AddField("ip_address_local", GetLocalIPAddress());
         form.AddField("ip_address_public", MyPublicIPAddress);
+        form.AddField("password", password ?? string.Empty);
 
         WWW www = new WWW(completeLoginUrl, form);
 
@@ -272,7 +273,8 @@ public class LoginManager : MonoBehaviour
 
         if (www.error == null && www.isDone)
         {
-            _profileIcon.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            Texture2D texture = www.texture;
+            _profileIcon.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         }
     }
 

@@ -26,12 +26,12 @@ public static class Persistence {
     // loginSource: 1 own account, 2 Facebook
     public static void SaveAccount(string username, string password, int loginSource) {
         PlayerPrefs.SetString("Username", username);
-        PlayerPrefs.SetString("Password", password);
+        ZPlayerPrefs.SetString("Password", password);
         PlayerPrefs.SetInt("LoginSource", loginSource);
     }
 
     public static void LoginExistingAccount() {
-        LoginManager.Instance.LoginAccount(Username, PlayerPrefs.GetString("Password"), PlayerPrefs.GetInt("LoginSource") == 2);
+        LoginManager.Instance.LoginAccount(Username, ZPlayerPrefs.GetString("Password"), PlayerPrefs.GetInt("LoginSource") == 2);
     }
 
     public static void SetProfilePicture(string url) {
@@ -94,5 +94,6 @@ public static class Persistence {
         foreach (string key in _accountKeys) {
             PlayerPrefs.DeleteKey(key);
         }
+        ZPlayerPrefs.DeleteKey("Password");
     }
 }

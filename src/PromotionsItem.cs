@@ -32,7 +32,8 @@ public class PromotionsItem : MonoBehaviour
 		
 		if(www.error == null && www.isDone)
 		{
-			_image.sprite = Sprite.Create( www.texture , new Rect( 0.0f , 0.0f , www.texture.width , www.texture.height ), new Vector2( 0.5f , 0.5f ) );
+			Texture2D texture = www.texture;
+			_image.sprite = Sprite.Create( texture , new Rect( 0.0f , 0.0f , texture.width , texture.height ), new Vector2( 0.5f , 0.5f ) );
 			_isImageLoaded = true;
 			PromotionsManager.Instance.ResizePromotionsParent();
 			RecheckScale();

@@ -22,9 +22,12 @@ public class SignupManager : MonoBehaviour {
 
     IEnumerator _Signup(string firstName, string lastName, string username, string password, string email, string picture, bool isFB) {
         string completeUrl = _url + "fname=" + WWW.EscapeURL(firstName) + "&lname=" + WWW.EscapeURL(lastName) + "&uname=" + WWW.EscapeURL(username) +
-                             "&password=" + WWW.EscapeURL(password) + "&email=" + WWW.EscapeURL(email) + "&image=" + WWW.EscapeURL(picture) + "&fb=" + (isFB ? 1 : 0);
+                             "&email=" + WWW.EscapeURL(email) + "&image=" + WWW.EscapeURL(picture) + "&fb=" + (isFB ? 1 : 0);
 
-        WWW www = new WWW(completeUrl);
+        WWWForm form = new WWWForm();
+        form.AddField("password", password);
+
+        WWW www = new WWW(completeUrl, form);
         yield return www;
 
         if (www.error == null && www.text.Contains("Success")) {

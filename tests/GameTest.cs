@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -40,7 +41,8 @@ public abstract class GameTest : IDisposable {
     // the same account logs in on another device
     protected void LoginElsewhere(string username = "alice", string password = "secret123") {
         using var client = new HttpClient();
-        client.GetStringAsync(Game.Server.Url + "/login.php?uname=" + username + "&password=" + password + "&uid=other").Wait();
+        client.PostAsync(Game.Server.Url + "/login.php?uname=" + username + "&uid=other",
+            new FormUrlEncodedContent(new Dictionary<string, string> { ["password"] = password })).Wait();
     }
 
     protected bool Received(string text) {

@@ -9,9 +9,12 @@ public class JobTests : GameTest {
     [Fact]
     public void FirstStartAsksTheLanguageThenLoginOrSkip_AndARestartLogsTheSavedAccountIn() {
         Assert.Contains("[open] LanguagePrompt", Screen());
+        Assert.Contains("not a number: x", Play("wait x"));
+        Assert.Contains("no field LoginManager", Play("type LoginManager"));
         Play("press HoopsGameManager.OnDoneButtonPressed");
         Assert.Contains("[open] LoginOrSkipPrompt", Screen(2));
         Login();
+        Assert.DoesNotContain("secret123", File.ReadAllText(Path.Combine(PlayerPrefs.Folder, "playerprefs.json")));
         Restart();
         Assert.Contains("ResponseText: Login successful!", Screen(6.5f));
     }
@@ -27,6 +30,7 @@ public class JobTests : GameTest {
         Play("wait 2", "type LoginManager._usernameField alice", "type LoginManager._passwordField secret123", "press LoginManager.LoginAccount");
         Assert.Contains("ResponseText: Login successful!", Screen());
         Assert.True(Received("ip_address_public=127.0.0.1"));
+        Assert.True(Received("/login.php?uname=alice&uid="));
         Play("wait 3", "press AccountManager.OpenMasterDetailPage");
         Assert.Contains("ProfileName: Alice R.", Screen());
     }
@@ -71,9 +75,11 @@ public class JobTests : GameTest {
         Play("press HoopsGameManager.OnDoneButtonPressed", "wait 2", "press PromptManager.OpenLoginPrompt true", "wait 1",
             "press FacebookLoginManager.LoginWithFacebook", "fb");
         string screen = Screen(2);
-        Assert.True(Received("/signup.php?fname=Fiona&lname=Banks&uname=fb10001"));
+        Assert.True(Received("/signup.php?fname=Fiona&lname=Banks&uname=fb10001&email="));
         Assert.Contains("ResponseText: Login successful!", screen);
         Assert.Contains("[image] ProfileButton: fb_10001.png", screen);
+        Play("wait 3", "press AccountManager.OpenMasterDetailPage", "wait 1", "press AccountManager.OpenFullProfile");
+        Assert.Contains("CountryLabel: AU - Australia", Screen());
     }
 
     [Fact]
@@ -85,9 +91,9 @@ public class JobTests : GameTest {
         Assert.Contains("CountryLabel: PH - Philippines", profile);
         Assert.Contains("Month2: November", profile);
         Assert.Contains("MonthScore2: 300", profile);
-        Play("press AccountManager.EditProfile", "type AccountManager._city Quezon City", "press AccountManager.SaveProfile", "wait 1",
+        Play("press AccountManager.EditProfile", "type AccountManager._city Quezon City & Cubao", "press AccountManager.SaveProfile", "wait 1",
             "press AccountManager.CloseFullProfile", "press AccountManager.OpenMasterDetailPage", "wait 1", "press AccountManager.OpenFullProfile");
-        Assert.Contains("CityText: Quezon City", Screen());
+        Assert.Contains("CityText: Quezon City & Cubao", Screen());
         Play("press AccountManager.EditProfile", "type AccountManager._city Pasig", "press AccountManager.CloseFullProfile");
         Assert.Contains("ResponseText: Do you want to save the changes you have made?", Screen());
     }
@@ -111,6 +117,10 @@ public class JobTests : GameTest {
         Assert.Contains("Timer: TIME | 00:15", Screen());
         Play("swipe", "wait 5");
         Assert.Contains("Timer: TIME | 00:10", Screen(0));
+        Input.touches = new[] { new Touch { position = new Vector2(10, 10), phase = TouchPhase.Moved } };
+        Play("wait 2");
+        Input.touches = new Touch[0];
+        Assert.Contains("Timer: TIME | 00:08", Screen(0));
         string end = Screen(13);
         Assert.Contains("[open] GameEndPanel", end);
         Assert.True(Received("/submit_score.php?token=" + Persistence.UserToken + "&score=0&streak=0&time=15&attempt=1&game_type=1"));
@@ -194,9 +204,15 @@ public class JobTests : GameTest {
         Assert.Contains("Prize: TBA", board);
         Play("press LeaderboardManager.HideLeaderboard", "wait 1");
         Assert.Equal(0, Engine.SceneObjects().Count(g => g.name == "LeaderboardRow"));
+        Play("press LeaderboardManager.DisplayLeaderboard", "wait 0.2", "press LeaderboardManager.HideLeaderboard", "wait 1");
+        Assert.Equal(0, Engine.SceneObjects().Count(g => g.name == "LeaderboardRow"));
         Login();
-        Play("press LeaderboardManager.DisplayLeaderboard");
-        Assert.Contains("UserMessage: Your current rank is 2 and your score is 120.", Screen());
+        Play("press AccountManager.OpenMasterDetailPage", "wait 1", "press AccountManager.OpenFullProfile", "wait 1", "press AccountManager.EditProfile",
+            "type AccountManager._lastName", "press AccountManager.SaveProfile", "wait 1", "press AccountManager.CloseFullProfile", "wait 1",
+            "press LeaderboardManager.DisplayLeaderboard");
+        string ranked = Screen();
+        Assert.Contains("UserMessage: Your current rank is 2 and your score is 120.", ranked);
+        Assert.Contains("FullName: Alice" + Environment.NewLine, ranked);
     }
 
     [Fact]

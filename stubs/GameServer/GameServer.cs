@@ -159,7 +159,7 @@ namespace GameServer {
                 case "/scripts/hoop_dreams/post_swish_app_version.php":
                     return new JObject { ["App Version"] = new JArray(_seed["appVersion"].DeepClone()) };
                 case "/login.php": {
-                    var match = _accounts.FirstOrDefault(a => a.Username == q["uname"] && a.Password == q["password"]);
+                    var match = _accounts.FirstOrDefault(a => a.Username == q["uname"] && a.Password == form["password"]);
                     if (match == null) {
                         return "0";
                     }
@@ -188,7 +188,7 @@ namespace GameServer {
                         return "Failed: username already taken";
                     }
                     _accounts.Add(new Account {
-                        Username = q["uname"], Password = q["password"], Email = q["email"], Firstname = q["fname"],
+                        Username = q["uname"], Password = form["password"], Email = q["email"], Firstname = q["fname"],
                         Lastname = q["lname"], Image = string.IsNullOrEmpty(q["image"]) ? null : q["image"]
                     });
                     return "Success";

@@ -40,6 +40,7 @@ namespace UnityEngine {
     public static class Mathf {
         public static float Abs(float f) => Math.Abs(f);
         public static float Floor(float f) => (float)Math.Floor(f);
+        public static float Round(float f) => (float)Math.Round(f);
     }
 
     public static class Random {

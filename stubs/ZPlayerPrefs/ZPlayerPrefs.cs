@@ -1,4 +1,4 @@
-// Stand-in for the ZPlayerPrefs asset: ints and floats kept in PlayerPrefs, encrypted with AES under a key
+// Stand-in for the ZPlayerPrefs asset: ints, floats and strings kept in PlayerPrefs, encrypted with AES under a key
 // made from the password and salt given to Initialize.
 using System;
 using System.Globalization;
@@ -18,6 +18,9 @@ public static class ZPlayerPrefs {
         float.TryParse(Get(key), NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
     public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
     public static void SetFloat(string key, float value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
+    public static string GetString(string key, string defaultValue = "") => Get(key) ?? defaultValue;
+    public static void SetString(string key, string value) => Set(key, value);
+    public static void DeleteKey(string key) => PlayerPrefs.DeleteKey(Name(key));
 
     static string Name(string key) => Convert.ToHexString(HMACSHA256.HashData(_key, Encoding.UTF8.GetBytes(key)));
 
