@@ -17,7 +17,7 @@ public class HoopsGameManager : MonoBehaviour {
     }
 
     //VERSION CONTROL
-    [HeaderAttribute("VERSION CONTROL")]
+    [Header("VERSION CONTROL")]
     private bool _isUpToDate = true;
 
     //SINGLETON METHOD
@@ -28,7 +28,7 @@ public class HoopsGameManager : MonoBehaviour {
     public GameMode CurrentGameMode { get { return _currentGameMode; } }
 
     //GAME STATS
-    [HeaderAttribute("GAME STATS")]
+    [Header("GAME STATS")]
     [SerializeField] Text _totalScoreCounter;
     SafeInt _totalScoreCount;
     [SerializeField] Text _scoreCounter;
@@ -71,7 +71,7 @@ public class HoopsGameManager : MonoBehaviour {
     }
 
     //BALL VARIABLES
-    [HeaderAttribute("BALL CONTROLS")]
+    [Header("BALL CONTROLS")]
     [SerializeField] GameObject _ballPrefab;
     GameObject _ballClone;
     [SerializeField] Transform _ballShadow;
@@ -98,7 +98,7 @@ public class HoopsGameManager : MonoBehaviour {
     [SerializeField] int _gravityScale;
 
     //UI CONTROLS
-    [HeaderAttribute("UI GAME CONTROLS")]
+    [Header("UI GAME CONTROLS")]
     [SerializeField] Transform _startText;
     [SerializeField] Transform _startButton;
     [SerializeField] Transform _stopButton;
@@ -106,7 +106,7 @@ public class HoopsGameManager : MonoBehaviour {
     [SerializeField] Transform _resetButton;
 
     //THROW DEBUG
-    [HeaderAttribute("GAME CONTROLS")]
+    [Header("GAME CONTROLS")]
     [SerializeField] Text _throwDebug;
 
     //animation speeds
@@ -140,7 +140,7 @@ public class HoopsGameManager : MonoBehaviour {
         _isGameEnded = false;
 
     //SFX
-    [HeaderAttribute("SFX CONTROLS")]
+    [Header("SFX CONTROLS")]
     [SerializeField] Image _soundImageButton;
     [SerializeField] Sprite _muteIcon, _unMuteIcon;
     [SerializeField] AudioSource _bgAudioSource;
@@ -153,20 +153,20 @@ public class HoopsGameManager : MonoBehaviour {
         _countDownSound;
 
     //BEST SCORE STATS
-    [HeaderAttribute("GAME END STATS")]
+    [Header("GAME END STATS")]
     [SerializeField] Text _bestScore;
     [SerializeField] Text _bestAccuracy;
     [SerializeField] Text _yourScore;
     [SerializeField] Text _yourAccuracy;
 
     //ANIMATIONS
-    [HeaderAttribute("ANIMATION")]
+    [Header("ANIMATION")]
     [SerializeField] Animator _ringAnimator;
     [SerializeField] BoardAnimation _boardAnimationSettingsByScore, _boardAnimationSettingsByTime;
     [SerializeField] Board _board;
 
     //CHECK FOR AR CONTROLS
-    [HeaderAttribute("AR CONTROLS")]
+    [Header("AR CONTROLS")]
     [SerializeField] GameObject _arCamera;
     [SerializeField] GameObject _arTarget1;
     [SerializeField] GameObject _ground;
@@ -179,7 +179,7 @@ public class HoopsGameManager : MonoBehaviour {
     bool _isUDTRecognized = false;
 
     //QR CONTROLS
-    [HeaderAttribute("QR CONTROLS")]
+    [Header("QR CONTROLS")]
     [SerializeField] GameObject _qrCamera;
     [SerializeField] QRCodeDecodeController _qrDecoder;
     [SerializeField] GameObject _scanlineObject;
@@ -363,7 +363,7 @@ public class HoopsGameManager : MonoBehaviour {
     }
 
     public void OnBonusGameStartButtonPressed() {
-        _backToMenuButton.DOScaleX(1, 0.25f); ;
+        _backToMenuButton.DOScaleX(1, 0.25f);
         ShowOrHideGameModeSelection(false);
         _currentGameMode = GameMode.BonusPN;
         _shouldRandomlyInstantiate = false;
@@ -396,7 +396,7 @@ public class HoopsGameManager : MonoBehaviour {
     }
 
     public void OnTimeAttackModePressed() {
-        _backToMenuButton.DOScaleX(1, 0.25f); ;
+        _backToMenuButton.DOScaleX(1, 0.25f);
         ShowOrHideGameModeSelection(false);
         _currentGameMode = GameMode.TimeAttack;
         _shouldRandomlyInstantiate = false;
@@ -405,7 +405,7 @@ public class HoopsGameManager : MonoBehaviour {
     }
 
     public void OnTimeAttackPROModePressed() {
-        _backToMenuButton.DOScaleX(1, 0.25f); ;
+        _backToMenuButton.DOScaleX(1, 0.25f);
         ShowOrHideGameModeSelection(false);
         _currentGameMode = GameMode.TimeAttackPRO;
         _shouldRandomlyInstantiate = false;
@@ -417,7 +417,7 @@ public class HoopsGameManager : MonoBehaviour {
     }
 
     public void OnFreeStyleModePressed() {
-        _backToMenuButton.DOScaleX(1, 0.25f); ;
+        _backToMenuButton.DOScaleX(1, 0.25f);
         ShowOrHideGameModeSelection(false);
         _currentGameMode = GameMode.Freestyle;
         _shouldRandomlyInstantiate = false;
