@@ -271,7 +271,7 @@ public class AccountManager : MonoBehaviour {
                             _accountInformationProfile.FirstName = string.Empty;
                         }
                         else {
-                            _accountInformationProfile.FirstName = _firstname.ToString().Replace("\"", string.Empty);
+                            _accountInformationProfile.FirstName = _firstname.Replace("\"", string.Empty);
                         }
 
                         var _lastname = (string) results["User Profile"][0]["lastname"];
@@ -279,15 +279,13 @@ public class AccountManager : MonoBehaviour {
                             _accountInformationProfile.LastName = string.Empty;
                         }
                         else {
-                            _accountInformationProfile.LastName = _lastname.ToString().Replace("\"", string.Empty);
+                            _accountInformationProfile.LastName = _lastname.Replace("\"", string.Empty);
                         }
                         _accountInformationProfile.Email = results["User Profile"][0]["email"].ToString().Replace("\"", string.Empty);
 
-                        var _gender = results["User Profile"][0]["gender"].AsInt;
-                        _accountInformationProfile.Gender = _gender;
+                        _accountInformationProfile.Gender = results["User Profile"][0]["gender"].AsInt;
 
-                        var _age = results["User Profile"][0]["age"].AsInt;
-                        _accountInformationProfile.Age = _age;
+                        _accountInformationProfile.Age = results["User Profile"][0]["age"].AsInt;
 
                         var _contact = results["User Profile"][0]["mobile"].ToString().Replace("\"", string.Empty);
                         if (string.IsNullOrEmpty(_contact) || _contact == "null") {

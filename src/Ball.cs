@@ -63,7 +63,7 @@ public class Ball : MonoBehaviour
                 GetComponent<CircleCollider2D>().isTrigger = true;
             }
 
-            _timer += Time.deltaTime * 1f;
+            _timer += Time.deltaTime;
 
             if (_timer >= 3f && isActiveAndEnabled) {
                 _timer = 0;

@@ -54,7 +54,7 @@ public class BannerAdManager : MonoBehaviour
                 info.destinationUrl = jsonResponse["Swish Ads"][0]["url"].ToString().Replace("\"", string.Empty);
                 info.imageUrl = jsonResponse["Swish Ads"][0]["image"].ToString().Replace("\"", string.Empty);
 
-                GameObject gObject = Instantiate(_bannerPrefab, _bannerPrefab.transform.position, _bannerPrefab.transform.rotation) as GameObject;
+                GameObject gObject = Instantiate(_bannerPrefab, _bannerPrefab.transform.position, _bannerPrefab.transform.rotation);
                 gObject.transform.SetParent(_bannerParent);
                 gObject.GetComponent<SwishBannerAd>().SetInfo(info);
                 gObject.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);
@@ -70,7 +70,7 @@ public class BannerAdManager : MonoBehaviour
                     info.destinationUrl = jsonResponse["Swish Ads"][i]["url"].ToString().Replace("\"", string.Empty);
                     info.imageUrl = jsonResponse["Swish Ads"][i]["image"].ToString().Replace("\"", string.Empty);
 
-                    GameObject gObject = Instantiate(_bannerPrefab, _bannerPrefab.transform.position, _bannerPrefab.transform.rotation) as GameObject;
+                    GameObject gObject = Instantiate(_bannerPrefab, _bannerPrefab.transform.position, _bannerPrefab.transform.rotation);
                     gObject.transform.SetParent(_bannerParent);
                     gObject.GetComponent<SwishBannerAd>().SetInfo(info);
                     gObject.GetComponent<RectTransform>().offsetMin = new Vector2(0, 0);

@@ -737,10 +737,7 @@ public class HoopsGameManager : MonoBehaviour {
             if (_currentGameMode == GameMode.TimeAttack || _currentGameMode == GameMode.TimeAttackPRO || _currentGameMode == GameMode.AR || _currentGameMode == GameMode.QR
                 || _currentGameMode == GameMode.DailyFreeThrows || _currentGameMode == GameMode.BonusPN) {
 
-                SafeFloat currentTimerVal = new SafeFloat(_timer.GetValue());
-                SafeFloat dTime = new SafeFloat(Time.deltaTime);
-                float finalVal = currentTimerVal.GetValue() - dTime.GetValue();
-                _timer = new SafeFloat(finalVal);
+                _timer = new SafeFloat(_timer.GetValue() - Time.deltaTime);
 
                 if (_currentGameMode == GameMode.TimeAttack || _currentGameMode == GameMode.AR || _currentGameMode == GameMode.QR) {
                     if ((int)_timer.GetValue() == _desiredTime - 5) {
@@ -857,26 +854,21 @@ public class HoopsGameManager : MonoBehaviour {
             return;
         }
 
-        SafeFloat currentScore, scoreMultiplier;
+        SafeFloat scoreMultiplier;
 
         if (_currentGameMode == GameMode.AR || _currentGameMode == GameMode.QR) {
-            currentScore = new SafeFloat(_currentScore.GetValue());
-            scoreMultiplier = new SafeFloat(CodeValidator.Instance.ScoreMultiplier.GetValue());
+            scoreMultiplier = CodeValidator.Instance.ScoreMultiplier;
         }
 
         else if (_currentGameMode == GameMode.BonusPN) {
-            currentScore = new SafeFloat(_currentScore.GetValue());
             scoreMultiplier = new SafeFloat(_bonusGameMultiplier.GetValue());
         }
 
         else {
-            currentScore = new SafeFloat(_currentScore.GetValue());
             scoreMultiplier = new SafeFloat(1);
         }
 
-        float value = currentScore.GetValue() + scoreMultiplier.GetValue();
-
-        _currentScore = new SafeFloat(value);
+        _currentScore = new SafeFloat(_currentScore.GetValue() + scoreMultiplier.GetValue());
 
         if (_currentGameMode == GameMode.Freestyle) {
             if (_currentScore.GetValue() == 15) {
@@ -894,7 +886,7 @@ public class HoopsGameManager : MonoBehaviour {
 
         if (CurrentGameMode != GameMode.TimeAttackPRO) {
             ScoreLog newData = new ScoreLog();
-            newData._timer = -(-_timer.GetValue());
+            newData._timer = _timer.GetValue();
             newData._score = (int)_currentScore.GetValue();
             newData._throws = (int)_throwsCount;
             SaveData(newData);
@@ -944,7 +936,7 @@ public class HoopsGameManager : MonoBehaviour {
 
         if (CurrentGameMode != GameMode.TimeAttackPRO) {
             ScoreLog newData = new ScoreLog();
-            newData._timer = -(-_timer.GetValue());
+            newData._timer = _timer.GetValue();
             newData._score = (int)_currentScore.GetValue();
             newData._throws = (int)_throwsCount;
             SaveData(newData);

@@ -87,8 +87,7 @@ public class LeaderboardManager : MonoBehaviour
 
 	IEnumerator _GetUsers ()
 	{
-		string completeUrl = _url ;
-		WWW www = new WWW(completeUrl);
+		WWW www = new WWW(_url);
 		yield return www;
 
 		if(www.error == null && www.isDone)
@@ -122,7 +121,7 @@ public class LeaderboardManager : MonoBehaviour
 					leaderboardItem.SetInfo(i + 1, leaderboardData);
 
 					LayoutElement lElement = leaderboardItemObj.GetComponent<LayoutElement>();
-					lElement.preferredHeight = (float)(Screen.height / 12);
+					lElement.preferredHeight = Screen.height / 12;
 
 				}
 			}
