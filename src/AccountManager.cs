@@ -266,20 +266,20 @@ public class AccountManager : MonoBehaviour {
                     var results = JSONNode.Parse(www.text);
 
                     if (results["User Profile"].Count > 0) {
-                        var _firstname = (string) results["User Profile"][0]["firstname"];
-                        if (_firstname == "null" || string.IsNullOrEmpty(_firstname)) {
+                        var firstname = (string) results["User Profile"][0]["firstname"];
+                        if (firstname == "null" || string.IsNullOrEmpty(firstname)) {
                             _accountInformationProfile.FirstName = string.Empty;
                         }
                         else {
-                            _accountInformationProfile.FirstName = _firstname.Replace("\"", string.Empty);
+                            _accountInformationProfile.FirstName = firstname.Replace("\"", string.Empty);
                         }
 
-                        var _lastname = (string) results["User Profile"][0]["lastname"];
-                        if (_lastname == "null" || string.IsNullOrEmpty(_lastname)) {
+                        var lastname = (string) results["User Profile"][0]["lastname"];
+                        if (lastname == "null" || string.IsNullOrEmpty(lastname)) {
                             _accountInformationProfile.LastName = string.Empty;
                         }
                         else {
-                            _accountInformationProfile.LastName = _lastname.Replace("\"", string.Empty);
+                            _accountInformationProfile.LastName = lastname.Replace("\"", string.Empty);
                         }
                         _accountInformationProfile.Email = results["User Profile"][0]["email"].ToString().Replace("\"", string.Empty);
 
@@ -287,8 +287,8 @@ public class AccountManager : MonoBehaviour {
 
                         _accountInformationProfile.Age = results["User Profile"][0]["age"].AsInt;
 
-                        var _contact = results["User Profile"][0]["mobile"].ToString().Replace("\"", string.Empty);
-                        if (string.IsNullOrEmpty(_contact) || _contact == "null") {
+                        var contact = results["User Profile"][0]["mobile"].ToString().Replace("\"", string.Empty);
+                        if (string.IsNullOrEmpty(contact) || contact == "null") {
                             _accountInformationProfile.ContactNumber = string.Empty;
                         }
                         else {
@@ -296,8 +296,8 @@ public class AccountManager : MonoBehaviour {
                                 results["User Profile"][0]["mobile"].ToString().Replace("\"", string.Empty);
                         }
 
-                        var _address = results["User Profile"][0]["address"].ToString().Replace("\"", string.Empty);
-                        if (string.IsNullOrEmpty(_address) || _address == "null") {
+                        var address = results["User Profile"][0]["address"].ToString().Replace("\"", string.Empty);
+                        if (string.IsNullOrEmpty(address) || address == "null") {
                             _accountInformationProfile.Address = string.Empty;
                         }
                         else {
@@ -305,41 +305,41 @@ public class AccountManager : MonoBehaviour {
                                 .ToString().Replace("\"", string.Empty).Replace("\\n", "\n");
                         }
                         
-                        var _city = (string) results["User Profile"][0]["city"];
-                        if (_city == "null") {
+                        var city = (string) results["User Profile"][0]["city"];
+                        if (city == "null") {
                             _accountInformationProfile.City = string.Empty;
                         } else {
                             _accountInformationProfile.City = results["User Profile"][0]["city"]
                                 .ToString().Replace("\"", string.Empty).Replace("null", string.Empty);
                         }
 
-                        var _country = (string) results["User Profile"][0]["country"];
-                        if (_country == "null") {
+                        var country = (string) results["User Profile"][0]["country"];
+                        if (country == "null") {
                             _accountInformationProfile.Country = string.Empty;
                         }
                         else {
                             _accountInformationProfile.Country = (string) results["User Profile"][0]["country"];
                         }
 
-                        var _expDate = results["User Profile"][0]["expiration"].ToString().Replace("\"", string.Empty);
-                        if (_expDate == "null") {
+                        var expDate = results["User Profile"][0]["expiration"].ToString().Replace("\"", string.Empty);
+                        if (expDate == "null") {
                             _accountInformationProfile.ExpirationDate = string.Empty;
                         }
                         else {
-                            _accountInformationProfile.ExpirationDate = _expDate;
+                            _accountInformationProfile.ExpirationDate = expDate;
                         }
                         
                         if (SubscriptionManager.Instance.IsAccountSubscribed) {
                             _subscriptionText.text = "<color=#4693fb>*</color>" + LocalizationText.GetText("AccountSubscriptionSubscribed1") + "\n" +
-                                                     "<color=#4693fb>*</color>" + LocalizationText.GetText("AccountSubscriptionSubscribed2") + _expDate;
+                                                     "<color=#4693fb>*</color>" + LocalizationText.GetText("AccountSubscriptionSubscribed2") + expDate;
                         } 
                         
                         _accountInformationProfile.DailyFreeThrowsAvailability =results["User Profile"][0]["freethrow"].AsInt;
-                        var _url = (string) results["User Profile"][0]["image"];
-                        if (_url == "null") {
+                        var url = (string) results["User Profile"][0]["image"];
+                        if (url == "null") {
                             _isThereProfilePicture = false;
                         } else {
-                            StartCoroutine(_GetProfilePicture(_url));
+                            StartCoroutine(_GetProfilePicture(url));
                         }
                     }
                     SetUserProfileInformation();
@@ -414,13 +414,13 @@ public class AccountManager : MonoBehaviour {
             if (!www.text.Contains("Invalid")) {
                 var results = JSONNode.Parse(www.text);
                 if (results["Leaderboard"].Count > 0) {
-                    var _rank = results["Leaderboard"][0]["rank"].ToString().Replace("\"", string.Empty);
-                    var _lastname = results["Leaderboard"][0]["lastname"].ToString().Replace("\"", string.Empty);
-                    var _fullname = results["Leaderboard"][0]["firstname"].ToString().Replace("\"", string.Empty) +
-                                    (string.IsNullOrEmpty(_lastname) ? string.Empty : " " +
-                                    _lastname[0] +
+                    var rank = results["Leaderboard"][0]["rank"].ToString().Replace("\"", string.Empty);
+                    var lastname = results["Leaderboard"][0]["lastname"].ToString().Replace("\"", string.Empty);
+                    var fullname = results["Leaderboard"][0]["firstname"].ToString().Replace("\"", string.Empty) +
+                                    (string.IsNullOrEmpty(lastname) ? string.Empty : " " +
+                                    lastname[0] +
                                     ".");
-                    var _score = results["Leaderboard"][0]["totalscore"].ToString().Replace("\"", string.Empty);
+                    var score = results["Leaderboard"][0]["totalscore"].ToString().Replace("\"", string.Empty);
                 }
             }
             else {

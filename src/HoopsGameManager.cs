@@ -829,10 +829,10 @@ public class HoopsGameManager : MonoBehaviour {
         UpdateThrowsCount();
 
         _ballClone.GetComponent<Rigidbody2D>().WakeUp();
-        Rigidbody2D _ball = _ballClone.GetComponent<Rigidbody2D>();
-        _ball.AddForce(new Vector2(worldAngle.x * _xPositionMultiplier, _yThrowMultiplier), ForceMode2D.Impulse);
-        _ball.gravityScale = _gravityScale;
-        _ball.drag = 0;
+        Rigidbody2D ballRB = _ballClone.GetComponent<Rigidbody2D>();
+        ballRB.AddForce(new Vector2(worldAngle.x * _xPositionMultiplier, _yThrowMultiplier), ForceMode2D.Impulse);
+        ballRB.gravityScale = _gravityScale;
+        ballRB.drag = 0;
 
         Ball ballComponent = _ballClone.GetComponent<Ball>();
 
