@@ -231,11 +231,11 @@ public class AccountManager : MonoBehaviour {
                 if (results["High Score"].Count > 0) {
 
                     switch (gameType) {
-                        case 1:
+                        case (int)HoopsGameManager.GameMode.TimeAttack:
                             _accountScoreProfile.TimeAttackAccuracy = results["High Score"][0]["accuracy"].AsFloat * 100f;
                             _accountScoreProfile.TimeAttackTimePerGame = results["High Score"][0]["avg_time"].AsFloat;
                             break;
-                        case 2:
+                        case (int)HoopsGameManager.GameMode.TimeAttackPRO:
                             _accountScoreProfile.TimeAttackPROAccuracy = results["High Score"][0]["accuracy"].AsFloat * 100f;
                             _accountScoreProfile.TimeAttackPROTimePerGame = results["High Score"][0]["avg_time"].AsFloat;
                             break;
