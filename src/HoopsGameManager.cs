@@ -696,7 +696,7 @@ public class HoopsGameManager : MonoBehaviour {
             switch (touch.phase) {
 
                 case TouchPhase.Began:
-                    Vector2 mousePos = (Vector2)Camera.main.ScreenToWorldPoint(touch.position);
+                    Vector2 mousePos = Camera.main.ScreenToWorldPoint(touch.position);
                     RaycastHit2D mouseCollision = Physics2D.Raycast(mousePos, Vector2.zero);
 
                     _startPos = touch.position;
@@ -719,7 +719,7 @@ public class HoopsGameManager : MonoBehaviour {
                     float swipeDist = (touch.position - _startPos).magnitude;
                     if (canThrow && swipeDist > _minSwipeDistance) {
                         endPos = touch.position;
-                        worldAngle = (Vector2)Camera.main.ScreenToWorldPoint(endPos);
+                        worldAngle = Camera.main.ScreenToWorldPoint(endPos);
                         if (Time.time > nextFire) {
                             nextFire = Time.time + throwRate.GetValue();
                             ThrowBall(0);
