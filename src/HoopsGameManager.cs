@@ -191,7 +191,7 @@ public class HoopsGameManager : MonoBehaviour {
     Vector3 difference;
     bool canThrow;
     Vector2 endPos;
-    Vector2 worldAngle;
+    Vector2 worldEndPos;
 
     bool _isInMenuPage = true;
 
@@ -719,7 +719,7 @@ public class HoopsGameManager : MonoBehaviour {
                     float swipeDist = (touch.position - _startPos).magnitude;
                     if (canThrow && swipeDist > _minSwipeDistance) {
                         endPos = touch.position;
-                        worldAngle = Camera.main.ScreenToWorldPoint(endPos);
+                        worldEndPos = Camera.main.ScreenToWorldPoint(endPos);
                         if (Time.time > nextFire) {
                             nextFire = Time.time + throwRate.GetValue();
                             ThrowBall(0);
@@ -830,7 +830,7 @@ public class HoopsGameManager : MonoBehaviour {
 
         _ballClone.GetComponent<Rigidbody2D>().WakeUp();
         Rigidbody2D ballRB = _ballClone.GetComponent<Rigidbody2D>();
-        ballRB.AddForce(new Vector2(worldAngle.x * _xPositionMultiplier, _yThrowMultiplier), ForceMode2D.Impulse);
+        ballRB.AddForce(new Vector2(worldEndPos.x * _xPositionMultiplier, _yThrowMultiplier), ForceMode2D.Impulse);
         ballRB.gravityScale = _gravityScale;
         ballRB.drag = 0;
 
